@@ -1,6 +1,7 @@
 using Soneta.Business;
 using Soneta.Kalend;
 using Soneta.Place;
+using Soneta.Types;
 using System.Linq;
 
 namespace dorbenor.place.Norlador

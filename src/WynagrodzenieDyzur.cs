@@ -3,7 +3,6 @@ using Soneta;
 using Soneta.Business;
 using Soneta.Kalend;
 using Soneta.Place;
-using Soneta.Place.Parametry;
 using Soneta.Types;
 
 namespace dorbenor.place.Norlador

@@ -12,7 +12,7 @@ namespace dorbenor.place.Norlador
         {
             // Same base and hours as the 50% variant; only the percent differs.
             skladnik.Podstawa1 = Tools.Podstawa(element);
-            skladnik.Czas = Nadgodziny.NocneWylicz.Nocne(element.Okres, element.Pracownik);
+            skladnik.Czas = NadgodzinyOkres.NocneWylicz.Nocne(element.Okres, element.Pracownik);
             // 9/30 gives 30%.
             skladnik.Procent = new Percent(9, 30);
         }
@@ -23,7 +23,7 @@ namespace dorbenor.place.Norlador
         public static void WyliczWynagrodzenieNocne50(ref WypSkladnik skladnik, WypElement element)
         {
             skladnik.Podstawa1 = Tools.Podstawa(element);
-            skladnik.Czas = Nadgodziny.NocneWylicz.Nocne(element.Okres, element.Pracownik);
+            skladnik.Czas = NadgodzinyOkres.NocneWylicz.Nocne(element.Okres, element.Pracownik);
             skladnik.Procent = new Percent(1, 2);
         }
         #endregion

@@ -16,7 +16,7 @@ namespace dorbenor.place.Norlador
             skladnik.Podstawa1 = Tools.PodstawaNormaKodeksowa(element);
             skladnik.Procent = new Percent(1, 2);
 
-            Nadgodziny.ZestawienieNadgodzin nadgodziny = Nadgodziny.NadgodzinyWylicz.NadgodzinyDobaOkres(element,skladnik);
+            NadgodzinyOkres.ZestawienieNadgodzin nadgodziny = NadgodzinyOkres.NadgodzinyWylicz.NadgodzinyDobaOkres(element,skladnik);
             skladnik.Czas = nadgodziny.N50;
         }
 
@@ -46,7 +46,7 @@ namespace dorbenor.place.Norlador
             skladnik.Podstawa1 = Tools.Podstawa(element);
             skladnik.Procent = new Percent(1);
 
-            Nadgodziny.ZestawienieNadgodzin nadgodziny = Nadgodziny.NadgodzinyWylicz.NadgodzinyDobaOkres(element,skladnik);
+            NadgodzinyOkres.ZestawienieNadgodzin nadgodziny = NadgodzinyOkres.NadgodzinyWylicz.NadgodzinyDobaOkres(element,skladnik);
             skladnik.Czas = nadgodziny.N100;
         }
 

@@ -3,16 +3,9 @@ using Soneta.Business;
 using Soneta.Types;
 using Soneta.Kalend;
 using Soneta.Kadry;
-using Soneta.Enums;
 using Soneta.Place;
-using Soneta.Reports;
-using Soneta.Config;
-using Soneta.Kalend.Scheduling;
-using Soneta.ZUS.Deklaracje;
 using Soneta.Tools;
-using Soneta.Reports.Extensions;
 using Soneta.KadryPlace;
-using Soneta.Business.Db;
 using System.Linq.Expressions;
 using Soneta.KalendPlace;
 

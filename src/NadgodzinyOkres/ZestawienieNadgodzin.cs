@@ -122,6 +122,14 @@ namespace dorbenor.place.Norlador.NadgodzinyOkres
             return new ZestawienieNadgodzin(a.n50 + b.n50, a.n100 + b.n100, a.nSW + b.nSW, a.n100Doba + b.n100Doba, b.swSob);
         }
 
+        /// <summary>
+        /// Wynik kalkulatora nadgodzin hosta jako zestawienie dodatku
+        /// </summary>
+        public static implicit operator ZestawienieNadgodzin(Soneta.Kalend.WynikNadgodzin w)
+        {
+            return new ZestawienieNadgodzin(w.N50, w.N100, w.NSW, w.N100Doba, w.SwSob);
+        }
+
         public static ZestawienieNadgodzin operator -(ZestawienieNadgodzin a, ZestawienieNadgodzin b)
         {
             return new ZestawienieNadgodzin(a.n50 - b.n50, a.n100 - b.n100, a.nSW - b.nSW, a.n100Doba - b.n100Doba, b.swSob);
