@@ -143,6 +143,7 @@ namespace dorbenor.place.Norlador.Tests
             // 50%: 2 h + 3 h; 100%: sobota 4 h, cała dobowa, więc okresowych 0; razem 9 h
             var z = NadgodzinyWylicz.NadgodzinyDobaOkres(Marzec, dane.Pracownik);
             Assert.Equal((H(5), H(4), H(4), Time.Zero, H(9)), (z.N50, z.N100, z.N100Doba, z.N100Okres, z.Razem));
+            Assert.Equal("50%: 5:00, 100%: 4:00 (dobowe: 4:00, okresowe: 0:00), SW: 0:00", z.ToString());
 
             // okres od 10 marca: dobowe z 10-31 marca i okresowe z całego miesiąca rozliczenia
             dane.Kalendarz.Nadgodziny.DoboweMiesiecznie = true;

@@ -1,4 +1,6 @@
 using Soneta.Kadry;
+using Soneta.KadryPlace;
+using Soneta.Kalend;
 using Soneta.Place;
 using Soneta.Types;
 using Xunit;
@@ -65,7 +67,7 @@ namespace dorbenor.place.Norlador.Tests
         }
 
         [Fact]
-        public void Nocne_GodzinyWOknieNocnym_DoLimituDnia()
+        public void Nocne_GodzinyWOknieNocnym_DoLimituDnia_ZestawienieIDzienPoNim()
         {
             var dane = new Dane();
             dane.Kalendarz.Nocne.Od = H(22);
@@ -75,14 +77,17 @@ namespace dorbenor.place.Norlador.Tests
             // 3 marca 20:00-06:00: 8 h w oknie 22:00-06:00, limit 7 h; 4 marca 04:00-12:00: 2 h
             dane.Pracuj(3, P(dane.Praca, 20, 10));
             dane.Pracuj(4, P(dane.Praca, 4, 8));
+            // zestawienie 10-11 marca z 3 h strefy nocnej hosta, zaraz po nim 12 marca 22:00-24:00: 2 h
+            dane.Pracownik.Zestawienia.Add(new ZestawieniePracy(new FromTo(Dzien(10), Dzien(11)), S(dane.Kalend.DefinicjeStref[DefinicjaStrefy.Nocne], 22, 3)));
+            dane.Pracuj(12, P(dane.Praca, 22, 2));
             var skladnik = dane.Skladnik();
             var skladnik50 = dane.Skladnik();
 
             WynagrodzenieNocne.WyliczWynagrodzenieNocne(ref skladnik, dane.Element());
             WynagrodzenieNocne.WyliczWynagrodzenieNocne50(ref skladnik50, dane.Element());
 
-            Assert.Equal((30.0, H(9), new Percent(0.3m)), (skladnik.Podstawa1.Value, skladnik.Czas, skladnik.Procent));
-            Assert.Equal((30.0, H(9), new Percent(0.5m)), (skladnik50.Podstawa1.Value, skladnik50.Czas, skladnik50.Procent));
+            Assert.Equal((30.0, H(14), new Percent(0.3m)), (skladnik.Podstawa1.Value, skladnik.Czas, skladnik.Procent));
+            Assert.Equal((30.0, H(14), new Percent(0.5m)), (skladnik50.Podstawa1.Value, skladnik50.Czas, skladnik50.Procent));
         }
 
         [Fact]

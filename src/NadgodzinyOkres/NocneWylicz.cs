@@ -132,9 +132,9 @@ namespace dorbenor.place.Norlador.NadgodzinyOkres
 					if (zp != null)
 					{
 						r = dzien[nocne];
-						// A work summary covers several days, so the loop skips to the day after
-						// it; the loop's own increment moves one further still.
-						d = zp.Okres.To + 1; // następny dzień po zestawieniu
+						// A work summary covers several days, so the loop skips to its last day;
+						// the loop's own increment then moves to the day after it.
+						d = zp.Okres.To; // pętla przejdzie do następnego dnia po zestawieniu
 					}
 					else r = dzien[nocne];
 

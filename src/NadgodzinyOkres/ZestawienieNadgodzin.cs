@@ -137,8 +137,7 @@ namespace dorbenor.place.Norlador.NadgodzinyOkres
 
         public override string ToString()
         {
-            // The "okresowe" label has no value printed after it.
-            return String.Format("50%: {0}, 100%: {1} (dobowe: {3}, okresowe), SW: {2}", N50, N100, NSW, N100Doba);
+            return String.Format("50%: {0}, 100%: {1} (dobowe: {3}, okresowe: {4}), SW: {2}", N50, N100, NSW, N100Doba, N100Okres);
         }
     }
 }
