@@ -53,6 +53,8 @@ namespace dorbenor.place.Norlador.Tests
 
         public static Date Dzien(int dzien) => new Date(2025, 3, dzien);
 
+        public static Time H(int godzin) => new Time(godzin, 0);
+
         public DefinicjaStrefy Strefa(string nazwa, string kod, bool wchodzi, string guid = null)
         {
             var definicja = new DefinicjaStrefy(guid == null ? Guid.NewGuid() : new Guid(guid), nazwa, kod, wchodzi);

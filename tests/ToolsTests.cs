@@ -14,8 +14,6 @@ namespace dorbenor.place.Norlador.Tests
     /// </summary>
     public class ToolsTests
     {
-        static Time H(int godzin) => new Time(godzin, 0);
-
         [Fact]
         public void Podstawa_StopienPierwszyIDrugiNormaDobowaRazyWymiar_InnyNormaKodeksowa()
         {

@@ -13,10 +13,6 @@ namespace dorbenor.place.Norlador.Tests
     /// </summary>
     public class WynagrodzenieTests
     {
-        static readonly Time H1 = new Time(1, 0);
-
-        static Time H(int godzin) => new Time(godzin, 0);
-
         [Fact]
         public void Dyzur_DniPracyPo200_DzienWolny400()
         {
@@ -98,7 +94,7 @@ namespace dorbenor.place.Norlador.Tests
             dane.Plan(5, S(dane.Praca, 4, 8));
             dane.Plan(9, S(dane.Praca, 8, 4));
             dane.Plan(12, S(dane.Praca, 8, 8));
-            dane.Nieobecnosc("Wyjście", 12, H1);
+            dane.Nieobecnosc("Wyjście", 12, H(1));
             dane.Plan(13, S(dane.Praca, 8, 8));
             var element = dane.Element();
             var skladnik = dane.Skladnik();
