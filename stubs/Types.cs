@@ -139,8 +139,6 @@ namespace Soneta.Types
         }
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-        public override string ToString() => From + ".." + To;
     }
 
     public readonly struct YearMonth
