@@ -59,8 +59,7 @@ namespace dorbenor.place.Norlador
                                 continue;
                             //Przepuść nieobecności tego dnia
                             bool brakPracyNbc = false;
-                            // Any absence on the day, whole-day or partial, makes the whole day
-                            // skipped, since the flag is set before continue.
+                            // A whole-day absence skips the day; a partial one is subtracted.
                             foreach (OkresNieobecności nb in element.Pracownik.Czasy.KalkPracy.Nieobecnosci(new FromTo(dt, dt), true))
                             {
                                 Nieobecnosc nbc = (Nieobecnosc)nb;
@@ -69,7 +68,6 @@ namespace dorbenor.place.Norlador
                                     brakPracyNbc = true;
                                     break;
                                 }
-                                brakPracyNbc = true;
                                 nadg -= nbc.Czas;
                             }
                             if (brakPracyNbc)
@@ -100,7 +98,7 @@ namespace dorbenor.place.Norlador
         /// </summary>
         /// <param name="skladnik"></param>
         /// <param name="element"></param>
-        [AddInAttribute("{50BBF914-DBBC-4657-A8AA-6B9088C80/891}")]
+        [AddInAttribute("{50BBF914-DBBC-4657-A8AA-6B9088C80891}")]
         public static void WyliczPracaSobotaNiedziela(ref WypSkladnik skladnik, WypElement element)
         {
             FromTo okres = skladnik.Okres;
@@ -150,7 +148,7 @@ namespace dorbenor.place.Norlador
                         continue;
                     //Przepuść nieobecności tego dnia
                     bool brakPracyNbc = false;
-                    // As with holidays, any absence that day drops the whole day from the sum.
+                    // As with holidays, a whole-day absence drops the day; a partial one is subtracted.
                     foreach (OkresNieobecności nb in element.Pracownik.Czasy.KalkPracy.Nieobecnosci(new FromTo(dt, dt), true))
                     {
                         Nieobecnosc nbc = (Nieobecnosc)nb;
@@ -159,7 +157,6 @@ namespace dorbenor.place.Norlador
                             brakPracyNbc = true;
                             break;
                         }
-                        brakPracyNbc = true;
                         pracaWolne -= nbc.Czas;
                     }
                     if (brakPracyNbc)

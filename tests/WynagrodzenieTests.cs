@@ -1,3 +1,6 @@
+using System;
+using System.Reflection;
+using Soneta;
 using Soneta.Kadry;
 using Soneta.KadryPlace;
 using Soneta.Kalend;
@@ -101,8 +104,8 @@ namespace dorbenor.place.Norlador.Tests
 
             WynagrodzeniePracaDniWolne.WyliczPracaSwieta(ref skladnik, element);
 
-            // 5 marca 06:00-12:00 = 6 h, niedziela 9 marca 4 h (200%), 12 marca z nieobecnością pominięty
-            Assert.Equal((30.0, H(10), new Percent(2m)), (skladnik.Podstawa1.Value, skladnik.Czas, skladnik.Procent));
+            // 5 marca 06:00-12:00 = 6 h, niedziela 9 marca 4 h (200%), 12 marca 8 h bez 1 h nieobecności
+            Assert.Equal((30.0, H(17), new Percent(2m)), (skladnik.Podstawa1.Value, skladnik.Czas, skladnik.Procent));
 
             element.Features.Set("Dodatek Sob Nd", true);
             skladnik = dane.Skladnik();
@@ -118,6 +121,7 @@ namespace dorbenor.place.Norlador.Tests
             dane.Plan(9, S(dane.Praca, 4, 6));
             dane.Plan(15, S(dane.Praca, 8, 8));
             dane.Nieobecnosc("Urlop wypoczynkowy", 15, Time.Empty);
+            dane.Nieobecnosc("Wyjście", 8, H(1));
             dane.Plan(10, S(dane.Praca, 8, 8));
             var skladnik = dane.Skladnik();
 
@@ -127,8 +131,10 @@ namespace dorbenor.place.Norlador.Tests
             dane.Pracownik.Features.Set("Dodatek Sob Nd", true);
             skladnik = dane.Skladnik();
             WynagrodzeniePracaDniWolne.WyliczPracaSobotaNiedziela(ref skladnik, dane.Element());
-            // sobota 8 marca cały plan 5 h, niedziela 9 marca od 06:00 do 10:00 4 h, sobota 15 marca z urlopem pominięta
-            Assert.Equal((30.0, H(9), new Percent(2m)), (skladnik.Podstawa1.Value, skladnik.Czas, skladnik.Procent));
+            // sobota 8 marca cały plan 5 h bez 1 h wyjścia, niedziela 9 marca od 06:00 do 10:00 4 h, sobota 15 marca z urlopem pominięta
+            Assert.Equal((30.0, H(8), new Percent(2m)), (skladnik.Podstawa1.Value, skladnik.Czas, skladnik.Procent));
+            // host ładuje algorytm po identyfikatorze, który musi być GUID-em
+            Guid.Parse(typeof(WynagrodzeniePracaDniWolne).GetMethod(nameof(WynagrodzeniePracaDniWolne.WyliczPracaSobotaNiedziela)).GetCustomAttribute<AddInAttribute>().Id);
         }
 
         [Fact]
