@@ -90,7 +90,7 @@ namespace dorbenor.place.Norlador.Tests
         }
 
         [Fact]
-        public void Swieta_OdSzostejWSwietaStandardu_NiedzielaPo200_BezDniaZNieobecnoscia()
+        public void Swieta_OdSzostejWSwietaStandardu_NiedzielaPo200_BezCzasuNieobecnosci()
         {
             var dane = new Dane();
             dane.Kalend.Kalendarze.Standard.Święta.AddRange(new[] { Dzien(5), Dzien(9), Dzien(12) });
