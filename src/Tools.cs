@@ -18,12 +18,12 @@ public static DoubleCy Podstawa(WypElement element)
 Pracownik pracownik = element.Pracownik;
 // Hourly rate from the monthly grade amount at the period's end date. The amount is formatted and
 // re-parsed with the same current culture, so the round trip keeps its value.
-double val = double.Parse((pracownik[element.Okres.To] as PracHistoria).Etat.Zaszeregowanie.Stawka.Value.ToString(CultureInfo.CurrentCulture));
-var prach = pracownik[element.Okres.To] as PracHistoria;
+double val = double.Parse(pracownik[element.Okres.To].Etat.Zaszeregowanie.Stawka.Value.ToString(CultureInfo.CurrentCulture));
+var prach = pracownik[element.Okres.To];
 CzasDni norma;
 // Only first and second degree disability use the reduced daily norm scaled by the contract
 // fraction. Every other case divides by the full code norm times the fraction instead.
-if ((prach.StopienNiepelnosp as StopienNiepelnosp).Stopien == StNiepełnosprawności.Pierwszy || (prach.StopienNiepelnosp as StopienNiepelnosp).Stopien == StNiepełnosprawności.Drugi)
+if (prach.StopienNiepelnosp.Stopien == StNiepełnosprawności.Pierwszy || prach.StopienNiepelnosp.Stopien == StNiepełnosprawności.Drugi)
 {
 norma = KalkulatorKodeksowy.NormaWym(prach.Etat.Wymiar, prach.Etat.Kalendarz.NormaDobowa, element.Okres);
 if (norma.Czas == Time.Zero)
@@ -39,7 +39,7 @@ if (norma.Czas == Time.Zero)
 return DoubleCy.Zero;
 // Example: 5000 / (168 h * 0.5) = 59.52 per hour. A zero norm returns zero above, so the division
 // never runs on zero hours.
-return new DoubleCy(val / ((norma.Czas).TotalHours * ((double)(element.Pracownik[element.Okres.To] as PracHistoria).Etat.Wymiar)));
+return new DoubleCy(val / ((norma.Czas).TotalHours * ((double)element.Pracownik[element.Okres.To].Etat.Wymiar)));
 }
 }
 
@@ -49,10 +49,10 @@ return new DoubleCy(val / ((norma.Czas).TotalHours * ((double)(element.Pracownik
 /// </summary>
 public static DoubleCy Podstawa(WypElement element, FromTo okres)
 {
-double val = double.Parse((element.Pracownik[okres.To] as PracHistoria).Etat.Zaszeregowanie.Stawka.Value.ToString(CultureInfo.CurrentCulture));
-var prach =(element.Pracownik[okres.To] as PracHistoria);
+double val = double.Parse(element.Pracownik[okres.To].Etat.Zaszeregowanie.Stawka.Value.ToString(CultureInfo.CurrentCulture));
+var prach = element.Pracownik[okres.To];
 CzasDni norma;
-if ((prach.StopienNiepelnosp as StopienNiepelnosp).Stopien == StNiepełnosprawności.Pierwszy || (prach.StopienNiepelnosp as StopienNiepelnosp).Stopien == StNiepełnosprawności.Drugi)
+if (prach.StopienNiepelnosp.Stopien == StNiepełnosprawności.Pierwszy || prach.StopienNiepelnosp.Stopien == StNiepełnosprawności.Drugi)
 {
 norma = KalkulatorKodeksowy.NormaWym(prach.Etat.Wymiar, prach.Etat.Kalendarz.NormaDobowa, okres);
 if (norma.Czas == Time.Zero)
@@ -64,34 +64,34 @@ else
 norma = KalkulatorKodeksowy.Norma(okres);
 if (norma.Czas == Time.Zero)
 return DoubleCy.Zero;
-return new DoubleCy(val / ((norma.Czas).TotalHours *((double)(element.Pracownik[okres.To] as PracHistoria).Etat.Wymiar)));
+return new DoubleCy(val / ((norma.Czas).TotalHours *((double)element.Pracownik[okres.To].Etat.Wymiar)));
 }
 }
 
 internal static DoubleCy PodstawaNormaKodeksowa(WypElement element)
 {
-double val = double.Parse((element.Pracownik[element.Okres.To] as PracHistoria).Etat.Zaszeregowanie.Stawka.Value.ToString(CultureInfo.CurrentCulture));
+double val = double.Parse(element.Pracownik[element.Okres.To].Etat.Zaszeregowanie.Stawka.Value.ToString(CultureInfo.CurrentCulture));
 // The norm covers the whole calendar month containing the period, not just the period itself. A
 // partial period therefore yields the same rate as a full month.
 CzasDni norma = KalkulatorKodeksowy.Norma(element.Okres.ToYearMonth());
 if (norma.Czas == Time.Zero)
 return DoubleCy.Zero;
-return new DoubleCy(val / ((norma.Czas).TotalHours * ((double)(element.Pracownik[element.Okres.To] as PracHistoria).Etat.Wymiar)));
+return new DoubleCy(val / ((norma.Czas).TotalHours * ((double)element.Pracownik[element.Okres.To].Etat.Wymiar)));
 }
 
 internal static DoubleCy PodstawaNormaKodeksowa(WypElement element, FromTo okres)
 {
-double val = double.Parse((element.Pracownik[okres.To] as PracHistoria).Etat.Zaszeregowanie.Stawka.Value.ToString(CultureInfo.CurrentCulture));
+double val = double.Parse(element.Pracownik[okres.To].Etat.Zaszeregowanie.Stawka.Value.ToString(CultureInfo.CurrentCulture));
 CzasDni norma = KalkulatorKodeksowy.Norma(okres.ToYearMonth());
 if (norma.Czas == Time.Zero)
 return DoubleCy.Zero;
-return new DoubleCy(val / ((norma.Czas).TotalHours * ((double)(element.Pracownik[okres.To] as PracHistoria).Etat.Wymiar)));
+return new DoubleCy(val / ((norma.Czas).TotalHours * ((double)element.Pracownik[okres.To].Etat.Wymiar)));
 }
 
 public static DoubleCy Podstawa2(WypElement element)
 {
 // Returns the grade amount as it stands, with no division by any norm.
-double val = double.Parse((element.Pracownik[element.Okres.To] as PracHistoria).Etat.Zaszeregowanie.Stawka.Value.ToString(CultureInfo.CurrentCulture));
+double val = double.Parse(element.Pracownik[element.Okres.To].Etat.Zaszeregowanie.Stawka.Value.ToString(CultureInfo.CurrentCulture));
 return new DoubleCy(val);
 }
 
@@ -114,22 +114,21 @@ case RodzajStawkiZaszeregowania.Miesięczna:
 if (stawka == 0.0M)
 {
 var pp = PlaceModule.GetInstance(pracownik);
-if ((prach.Wlasciciel as WlascicielInfo).RodzajObnizeniaPodstawyZUS == RodzajeObnizeniaPodstawZUS.WgDochoduDeklarowanego)
+if (prach.Wlasciciel.RodzajObnizeniaPodstawyZUS == RodzajeObnizeniaPodstawZUS.WgDochoduDeklarowanego)
 stawka = pp.Config.Wynagrodzenia.MinimalnyDochódDeklarowany[data];
 else
 stawka = pp.Config.Wynagrodzenia.MinimalnyDochódRozpDział[data];
-goto case RodzajStawkiZaszeregowania.Godzinowa;
 }
 goto case RodzajStawkiZaszeregowania.Godzinowa;
 case RodzajStawkiZaszeregowania.Godzinowa:
 // This branch uses the standard calendar's norm for the period, not the employee's own calendar.
 // There is no zero-norm guard here.
-KalkulatorKalendarza kalk = new KalkulatorKalendarza(KalendModule.GetInstance((ISessionable)pracownik).Kalendarze.Standard);
+KalkulatorKalendarza kalk = new KalkulatorKalendarza(KalendModule.GetInstance(pracownik).Kalendarze.Standard);
 kalk.LoadOkres(okres);
 CzasDni norma = kalk.Norma(okres);
 return (stawka / norma.Czas);
 default:
-throw new UnexpectedValueException((IRow)zasz, "RodzajStawki");
+throw new UnexpectedValueException(zasz, "RodzajStawki");
 }
 }
 
@@ -148,11 +147,10 @@ case RodzajStawkiZaszeregowania.Miesięczna:
 if (stawka == 0.0M)
 {
 var pp = PlaceModule.GetInstance(pracownik);
-if ((prach.Wlasciciel as WlascicielInfo).RodzajObnizeniaPodstawyZUS == RodzajeObnizeniaPodstawZUS.WgDochoduDeklarowanego)
+if (prach.Wlasciciel.RodzajObnizeniaPodstawyZUS == RodzajeObnizeniaPodstawZUS.WgDochoduDeklarowanego)
 stawka = pp.Config.Wynagrodzenia.MinimalnyDochódDeklarowany[data];
 else
 stawka = pp.Config.Wynagrodzenia.MinimalnyDochódRozpDział[data];
-goto case RodzajStawkiZaszeregowania.Godzinowa;
 }
 goto case RodzajStawkiZaszeregowania.Godzinowa;
 case RodzajStawkiZaszeregowania.Godzinowa:
@@ -163,7 +161,7 @@ YearMonth yearMonth = new YearMonth(data);
 Time norma = normatywna ? KalkulatorKodeksowy.NormaWym(zasz.Wymiar, prach.Etat.Kalendarz.NormaDobowa, yearMonth).Czas : pracownik.Czasy.KalkPlanu.NormaKodeksowaWym(zasz.Wymiar, prach.Etat.Kalendarz.NormaDobowa, yearMonth).Czas;
 return stawka / norma;
 default:
-throw new UnexpectedValueException((IRow)zasz, "RodzajStawki");
+throw new UnexpectedValueException(zasz, "RodzajStawki");
 }
 }
 
@@ -271,7 +269,7 @@ var dzienPlanu = kalk[date];
 var dzienPracy = pracownik.DniPracy[date];
 // Counts only days that are actually worked, are planned as holidays other than Sunday, and whose
 // calendar has the NadgodzinyBezDoplaty feature.
-if (dzienPracy is not null && dzienPlanu.Definicja.Typ == TypDnia.Świąteczny && date.DayOfWeek != DayOfWeek.Sunday && (pracownik[date] as PracHistoria).Etat.Kalendarz.Features.GetBool("NadgodzinyBezDoplaty"))
+if (dzienPracy is not null && dzienPlanu.Definicja.Typ == TypDnia.Świąteczny && date.DayOfWeek != DayOfWeek.Sunday && pracownik[date].Etat.Kalendarz.Features.GetBool("NadgodzinyBezDoplaty"))
 {
 foreach (var strefa in dzienPracy.Strefy.Where(x => definicje.Contains(x.Definicja.Kod)))
 {
@@ -334,7 +332,7 @@ foreach (var dodatek in listaDodatkow)
 // from history at the period start, while the match is checked at the period end.
 if (dodatek.Historia[okres.To].Okres.Contains(okres) && dodatek.Historia[okres.To].Element.Kod == kodDodatku)
 {
-wartosc = double.Parse(dodatek.Historia[okres.From].Podstawa.Value.ToString(CultureInfo.CurrentCulture))/ ((norma.Czas).TotalHours *((double)(pracownik[okres.To] as PracHistoria).Etat.Wymiar));
+wartosc = double.Parse(dodatek.Historia[okres.From].Podstawa.Value.ToString(CultureInfo.CurrentCulture))/ ((norma.Czas).TotalHours *((double)pracownik[okres.To].Etat.Wymiar));
 }
 }
 return new DoubleCy( wartosc);

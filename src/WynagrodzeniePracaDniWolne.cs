@@ -18,7 +18,7 @@ namespace dorbenor.place.Norlador
             // by the weekend component instead, so this one is zeroed.
             if (bool.Parse(element.Features.GetHistory("Dodatek Sob Nd")[element.Wyplata.Data].ToString()))
             {
-                skladnik.Podstawa1 = (DoubleCy)0.0;
+                skladnik.Podstawa1 = DoubleCy.Zero;
                 skladnik.Czas = Time.Zero;
                 skladnik.Procent = Percent.Zero;
                 return;
@@ -44,7 +44,7 @@ namespace dorbenor.place.Norlador
                 // Only days whose code in the standard calendar contains Ś count as holidays.
                 if (dz.Definicja.Kod.Contains("Ś"))
                 {
-                    DzienPlanu plan = (DzienPlanu)element.Pracownik.DniPlanu[dt];
+                    DzienPlanu plan = element.Pracownik.DniPlanu[dt];
                     if (plan != null)
                     {
                         // Only work between 06:00 and 24:00 is counted.
@@ -122,7 +122,7 @@ namespace dorbenor.place.Norlador
             foreach (Date dt in okres)
             {
                 Time pracaWolne = Time.Zero;
-                DzienPlanu plan = (DzienPlanu)element.Pracownik.DniPlanu[dt];
+                DzienPlanu plan = element.Pracownik.DniPlanu[dt];
                 if (plan != null)
                 {
                     switch (dt.DayOfWeek)

@@ -27,7 +27,7 @@ namespace dorbenor.place.Norlador.NadgodzinyOkres
         static void OkresRozliczeniowyNadgodzinOkresowych(ref FromTo dobowe, out FromTo okresowe, Pracownik prac)
         {
 
-            Soneta.Kalend.KalendarzBase kalend = prac[dobowe.To].Etat.Kalendarz;
+            KalendarzBase kalend = prac[dobowe.To].Etat.Kalendarz;
 
             // jeżeli kalendarz nie ma ustawionch nadgodzin okresowych to nie ma sensu liczyć na nowo. 
             // Nie będzie odzielnych pozycji na liście.
