@@ -211,7 +211,7 @@ DefinicjaStrefy strefaNDO = kadry.Kalend.DefinicjeStref[new Guid("ae4b717f-2946-
 DefinicjaStrefy strefaNDOpr = kadry.Kalend.DefinicjeStref[new Guid("beb9edf2-2524-4e73-bbc5-8b36fbee0b03")];                        // NDOpr
 DefinicjaStrefy strefaNDNOPr = kadry.Kalend.DefinicjeStref[new Guid("00000000-0006-0001-0001-000000000000")];
 Time retVal = Time.Zero;
-Time wartormc = Time.Zero;
+Time czasNadgodzinPlanu = Time.Zero;
 if (dzien.Definicja.Typ != TypDnia.Roboczy && dzien.Definicja.Typ != TypDnia.Świąteczny)
 return retVal;
 foreach (var strefa in dzien)
@@ -220,13 +220,13 @@ if (strefa.Definicja == strefaNDO)
 retVal += strefa.Czas;
 //nadgodziny z planu
 if (strefa.Definicja == strefaNDOpr)
-wartormc += strefa.Czas;
+czasNadgodzinPlanu += strefa.Czas;
 if (strefa.Definicja == strefaNDNOPr)
-wartormc += strefa.Czas;
+czasNadgodzinPlanu += strefa.Czas;
 }
 // NDO time counts only when the same day also carries a planned overtime zone; otherwise the
 // result is zero.
-return (wartormc > Time.Zero && retVal > Time.Zero ? retVal : Time.Zero);
+return (czasNadgodzinPlanu > Time.Zero && retVal > Time.Zero ? retVal : Time.Zero);
 }
 
 public static Time GetNdoAllDayTime(DzienPracy dzien, Session ses)

@@ -14,7 +14,7 @@ namespace dorbenor.place.Norlador
         public static void WyliczWynagrodzenieDyzur(ref WypSkladnik skladnik, WypElement element)
         {
             int ilośćDni = 0;
-            int ilVol = 0; // liczba dyzur wolny
+            int ilośćDniWolnych = 0;
             DefinicjaStrefy defDuty = KalendModule.GetInstance(skladnik.Session).DefinicjeStref["Duty"];
 
             // Without a zone definition named Duty there is nothing to match, so the component is
@@ -28,14 +28,14 @@ namespace dorbenor.place.Norlador
                 if (!dp.Strefy.All(strefa => strefa.Definicja != defDuty))
                 {
                     if (dp.Definicja.Typ != TypDnia.Pracy)
-                        ilVol++;
+                        ilośćDniWolnych++;
                     else
                         ilośćDni++;
                 }
             }
 
-            skladnik.Podstawa1 = new DoubleCy(ilośćDni * 200.0 + ilVol * 400.0);
-            skladnik.Ilosc = ilośćDni + ilVol;
+            skladnik.Podstawa1 = new DoubleCy(ilośćDni * 200.0 + ilośćDniWolnych * 400.0);
+            skladnik.Ilosc = ilośćDni + ilośćDniWolnych;
         }
         #endregion
     }

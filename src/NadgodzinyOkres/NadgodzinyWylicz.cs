@@ -105,22 +105,22 @@ namespace dorbenor.place.Norlador.NadgodzinyOkres
         public static ZestawienieNadgodzin NadgodzinyDobaOkres(WypElement element, WypSkladnik składnik)
         {
             FromTo okres = składnik.Okres;
-            FromTo okresoDoboweOkresowo;
+            FromTo okresOkresowe;
             // ustal okres dla nadgodzing dobowych i okresowych
-            OkresRozliczeniowyNadgodzinOkresowych(ref okres, out okresoDoboweOkresowo, element.Pracownik);
+            OkresRozliczeniowyNadgodzinOkresowych(ref okres, out okresOkresowe, element.Pracownik);
             // An empty period returns zero instead of calling the calculator.
             if (okres == FromTo.Empty)
                 return ZestawienieNadgodzin.Zero;
 
-            if (okres == okresoDoboweOkresowo) // nadgodziny doboowe i okresowe z tego samego okresu
+            if (okres == okresOkresowe) // nadgodziny doboowe i okresowe z tego samego okresu
                 return Nadgodziny(okres, element.Pracownik);
             else //nadgodziny z dwóch ("sąsednich") okresów
             {
                 // The periods differ, so daily overtime comes from okres and periodic overtime
                 // from the other period; neither part is counted twice.
                 var nadg = Nadgodziny(okres, KalkulatorNadgodzin.TrybRozliczaniaNadgodzin.TylkoDobowe, element.Pracownik);
-                if (okresoDoboweOkresowo != FromTo.Empty)
-                    nadg += Nadgodziny(okresoDoboweOkresowo, KalkulatorNadgodzin.TrybRozliczaniaNadgodzin.TylkoOkresowe, element.Pracownik);
+                if (okresOkresowe != FromTo.Empty)
+                    nadg += Nadgodziny(okresOkresowe, KalkulatorNadgodzin.TrybRozliczaniaNadgodzin.TylkoOkresowe, element.Pracownik);
                 return nadg;
             }
         }
@@ -131,19 +131,19 @@ namespace dorbenor.place.Norlador.NadgodzinyOkres
         /// </summary>
         public static ZestawienieNadgodzin NadgodzinyDobaOkres(WypElement element, WypSkladnik składnik, FromTo okres)
         {
-            FromTo okresoDoboweOkresowo;
+            FromTo okresOkresowe;
             // ustal okres dla nadgodzing dobowych i okresowych
-            OkresRozliczeniowyNadgodzinOkresowych(ref okres, out okresoDoboweOkresowo, element.Pracownik);
+            OkresRozliczeniowyNadgodzinOkresowych(ref okres, out okresOkresowe, element.Pracownik);
             if (okres == FromTo.Empty)
                 return ZestawienieNadgodzin.Zero;
 
-            if (okres == okresoDoboweOkresowo) // nadgodziny doboowe i okresowe z tego samego okresu
+            if (okres == okresOkresowe) // nadgodziny doboowe i okresowe z tego samego okresu
                 return Nadgodziny(okres, element.Pracownik);
             else //nadgodziny z dwóch ("sąsednich") okresów
             {
                 var nadg = Nadgodziny(okres, KalkulatorNadgodzin.TrybRozliczaniaNadgodzin.TylkoDobowe, element.Pracownik);
-                if (okresoDoboweOkresowo != FromTo.Empty)
-                    nadg += Nadgodziny(okresoDoboweOkresowo, KalkulatorNadgodzin.TrybRozliczaniaNadgodzin.TylkoOkresowe, element.Pracownik);
+                if (okresOkresowe != FromTo.Empty)
+                    nadg += Nadgodziny(okresOkresowe, KalkulatorNadgodzin.TrybRozliczaniaNadgodzin.TylkoOkresowe, element.Pracownik);
                 return nadg;
             }
         }
@@ -154,19 +154,19 @@ namespace dorbenor.place.Norlador.NadgodzinyOkres
         public static ZestawienieNadgodzin NadgodzinyDobaOkres(FromTo okres_p, Pracownik pracownik)
         {
             var okres = okres_p;
-            FromTo okresoDoboweOkresowo;
+            FromTo okresOkresowe;
             // ustal okres dla nadgodzing dobowych i okresowych
-            OkresRozliczeniowyNadgodzinOkresowych(ref okres, out okresoDoboweOkresowo, pracownik);
+            OkresRozliczeniowyNadgodzinOkresowych(ref okres, out okresOkresowe, pracownik);
             if (okres == FromTo.Empty)
                 return ZestawienieNadgodzin.Zero;
 
-            if (okres == okresoDoboweOkresowo) // nadgodziny doboowe i okresowe z tego samego okresu
+            if (okres == okresOkresowe) // nadgodziny doboowe i okresowe z tego samego okresu
                 return Nadgodziny(okres, pracownik);
             else //nadgodziny z dwóch ("sąsednich") okresów
             {
                 var nadg = Nadgodziny(okres, KalkulatorNadgodzin.TrybRozliczaniaNadgodzin.TylkoDobowe, pracownik);
-                if (okresoDoboweOkresowo != FromTo.Empty)
-                    nadg += Nadgodziny(okresoDoboweOkresowo, KalkulatorNadgodzin.TrybRozliczaniaNadgodzin.TylkoOkresowe, pracownik);
+                if (okresOkresowe != FromTo.Empty)
+                    nadg += Nadgodziny(okresOkresowe, KalkulatorNadgodzin.TrybRozliczaniaNadgodzin.TylkoOkresowe, pracownik);
                 return nadg;
             }
         }
